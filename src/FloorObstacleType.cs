@@ -1,0 +1,7 @@
+public enum FloorObstacleType
+{
+    None,
+    Spikes,
+    Hole,
+    Wall
+}

@@ -1,0 +1,7 @@
+public enum ObstacleType
+{
+    NoObstacle,
+    Spikes,
+    Hole,
+    Wall
+}

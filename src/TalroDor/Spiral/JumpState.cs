@@ -1,0 +1,9 @@
+namespace TalroDor.Spiral
+{
+    public enum JumpState
+    {
+        Idle,
+        FirstJump,
+        SecondJump
+    }
+}
