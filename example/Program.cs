@@ -21,7 +21,6 @@ public static class Program
     public static RestartPopup restartPopup;
     public static Button restartButton;
     public static OpenMoreGames moreGames;
-    public static BackgroundManager background;
 
     public static void Main()
     {
@@ -180,7 +179,7 @@ public static class Program
         next.gameObject.tag = Consts.TAG_BACKGROUND_NEXT;
         current.transform.position = new Vector3(0f, start.y, 0f);
         next.transform.position = new Vector3(0f, start.y - 20f, 0f);
-        background = Add<BackgroundManager>(backgrounds, "sections", new[] { current, next });
+        BackgroundManager background = Add<BackgroundManager>(backgrounds, "sections", new[] { current, next });
         Add<LevelManager>(Make("level"), "backgroundManager", background, "defaultTrack", defaultTrack,
             "gamePools", pools.GetComponent<GamePools>(), "levelReward", Prefab(Add<ParticleSystem>(levelEnd)));
 
