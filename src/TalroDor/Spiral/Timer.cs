@@ -59,7 +59,7 @@ namespace TalroDor.Spiral
                 timer.running.Add(this);
             }
 
-            public void Tick(float deltaTime)
+            internal void Tick(float deltaTime)
             {
                 elapsed = Math.Min(elapsed + deltaTime, duration);
                 onUpdate?.Invoke(elapsed / duration);
