@@ -49,7 +49,7 @@ public class StartGamePopup : Popup
 
     private void OnEndPopupComplete()
     {
-        tween.Pause();
+        tween.Kill();
         GameManager.instance.StartGame();
     }
 

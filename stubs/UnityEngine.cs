@@ -66,6 +66,7 @@ namespace UnityEngine
                     string name = pending;
                     pending = null;
                     Load(name);
+                    Pass(null);
                 }
             }
         }

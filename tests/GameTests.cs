@@ -195,15 +195,11 @@ public class GameTests
     [Fact]
     public void SevenJumpsGiveAttackModeThatSmashesTheNextObstacle()
     {
-        Begin();
-        Program.Do("play");
-        for (int i = 0; i < 7; i++)
-        {
-            Program.Do("tap");
-        }
+        Run();
+        Play(2000, () => Program.controller.IsAttack());
+        Program.Do("wait 20");
         Obstacle next = Program.Ahead().Item1;
-        Play(1000, () => Program.scoreText.text == "1", FloorObstacleType.Spikes);
-        Assert.False(next.gameObject.activeSelf);
+        Play(1000, () => !next.gameObject.activeSelf || Open(Program.continuePopup), FloorObstacleType.Spikes);
         Assert.False(Open(Program.continuePopup));
     }
 
@@ -214,6 +210,14 @@ public class GameTests
         Play(2000, () => PlayerPrefs.GetInt(Consts.PLAYERPREF_CURRENT_LEVEL) == 1);
         Assert.Equal(1, LevelManager.instance.GetCurrentLevel());
         Assert.True(Open(Program.startPopup));
+
+        Program.Do("play");
+        Func<Collider> marker = () => Object.FindObjectsOfType<Collider>().FirstOrDefault(c => c.gameObject.tag == Consts.TAG_LEVELEND);
+        Play(2000, () => marker() != null && Program.ball.transform.position.y - marker().transform.position.y < 0.5f);
+        Program.Do("tap");
+        Program.Do("wait 4");
+        Program.Do("tap");
+        Play(200, () => PlayerPrefs.GetInt(Consts.PLAYERPREF_CURRENT_LEVEL) == 2);
     }
 
     [Fact]

@@ -39,6 +39,10 @@ namespace TalroDor.Spiral
                 }
             }
             var floor = LevelManager.instance.GetNextSpiralFloor();
+            if (floor == null)
+            {
+                return;
+            }
             if (floor.GetObstacleType() != FloorObstacleType.None)
             {
                 isAddScore = true;

@@ -101,6 +101,8 @@ namespace TalroDor.Spiral
             }
             else
             {
+                scaleTween.Kill();
+                textScaleTween.Kill();
                 UnityEngine.SceneManagement.SceneManager.LoadScene(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             }
         }

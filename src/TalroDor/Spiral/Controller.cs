@@ -102,6 +102,10 @@ namespace TalroDor.Spiral
                     jumpState = JumpState.Idle;
                 });
             }
+            else
+            {
+                return;
+            }
             jumpTimes++;
             if (jumpTimes == 3)
             {

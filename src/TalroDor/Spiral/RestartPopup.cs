@@ -35,7 +35,7 @@ namespace TalroDor.Spiral
         }
         public void OnRestartBtn()
         {
-            tween.Pause();
+            tween.Kill();
             if (UnityEngine.Random.Range(0, 3) == 2)
             {
                 AdManager.instance.ShowInterstital(null);
