@@ -36,6 +36,11 @@ public class GameTests
         return output;
     }
 
+    static Collider Marker()
+    {
+        return Object.FindObjectsOfType<Collider>().FirstOrDefault(c => c.gameObject.tag == Consts.TAG_LEVELEND);
+    }
+
     static bool Open(Popup popup)
     {
         return popup.gameObject.activeSelf;
@@ -126,13 +131,12 @@ public class GameTests
     {
         Run(25);
         HashSet<Track> tracks = new HashSet<Track>();
-        Func<Collider> marker = () => Object.FindObjectsOfType<Collider>().FirstOrDefault(c => c.gameObject.tag == Consts.TAG_LEVELEND);
         Play(2000, () =>
         {
             tracks.UnionWith(Object.FindObjectsOfType<Track>());
-            return marker() != null;
+            return Marker() != null;
         });
-        Assert.Equal(-3.83f * 12 - 3.83f * 11 / 12 + 0.5f, marker().transform.position.y, 2);
+        Assert.Equal(-3.83f * 12 - 3.83f * 11 / 12 + 0.5f, Marker().transform.position.y, 2);
         Assert.True(tracks.Count <= 7);
     }
 
@@ -212,8 +216,7 @@ public class GameTests
         Assert.True(Open(Program.startPopup));
 
         Program.Do("play");
-        Func<Collider> marker = () => Object.FindObjectsOfType<Collider>().FirstOrDefault(c => c.gameObject.tag == Consts.TAG_LEVELEND);
-        Play(2000, () => marker() != null && Program.ball.transform.position.y - marker().transform.position.y < 0.5f);
+        Play(2000, () => Marker() != null && Program.ball.transform.position.y - Marker().transform.position.y < 0.5f);
         Program.Do("tap");
         Program.Do("wait 4");
         Program.Do("tap");
