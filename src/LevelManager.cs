@@ -54,7 +54,7 @@ public class LevelManager: MonoBehaviour
 
         backgroundManager.BackgroundStart(colorManager.GardientColor.ToList());
 
-        currentLevelData = new LevelData(PlayerPrefs.GetInt("current_level"));
+        currentLevelData = new LevelData(PlayerPrefs.GetInt(Consts.PLAYERPREF_CURRENT_LEVEL));
     }
 
     void Start()

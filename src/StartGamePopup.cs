@@ -32,7 +32,7 @@ public class StartGamePopup : Popup
         }
         this.OnEndComplete = OnEndPopupComplete;
 
-        if(PlayerPrefs.GetInt("SoundSwitch") == 1)
+        if(PlayerPrefs.GetInt(Consts.PLAYERPREF_SOUNDSWITCH) == 1)
         {
             soundImage.sprite = soundOn;
         }
@@ -56,7 +56,7 @@ public class StartGamePopup : Popup
     public void OnSoundButtonPressed()
     {
         SoundManager.instance.SoundSwitch();
-        if (PlayerPrefs.GetInt("SoundSwitch") == 1)
+        if (PlayerPrefs.GetInt(Consts.PLAYERPREF_SOUNDSWITCH) == 1)
         {
             soundImage.sprite = soundOn;
         }

@@ -64,7 +64,7 @@ namespace TalroDor.Spiral
 
             maskImage.SetActive(true);
 
-            bestScoreText.text = "Best : " + PlayerPrefs.GetInt("BESTSCORE", 0);
+            bestScoreText.text = "Best : " + PlayerPrefs.GetInt(Consts.PLAYERPREFS_HIGHSCORE, 0);
 
             onRewardedVideoSuccess = _onRewardedVideoSuccess;
 
@@ -80,7 +80,7 @@ namespace TalroDor.Spiral
             Timer.instance.CreateTimer(0.5f).OnComplete(() =>
             {
                 restartButton.interactable = true;
-                Timer.instance.CreateTimer(3.0f)
+                Timer.instance.CreateTimer(Consts.Continue_Duration)
                 .OnUpdate(OnTimerUpdate)
                 .OnComplete(OnTimerComplete).Start();
             }).Start();

@@ -31,7 +31,7 @@ namespace TalroDor.Spiral
                 tween.Play();
             }
 
-            bestScoreTxt.text = "Best : " + PlayerPrefs.GetInt("BESTSCORE", 0);
+            bestScoreTxt.text = "Best : " + PlayerPrefs.GetInt(Consts.PLAYERPREFS_HIGHSCORE, 0);
         }
         public void OnRestartBtn()
         {
