@@ -69,8 +69,7 @@ public class GardientColor
         {
             b -= 0.1f;
         }
-        Color color = new Color(r,g,b);
-        return color;
+        return new Color(r,g,b);
     }
 
     private bool CompareColor(Color _color1, Color _color2)

@@ -49,7 +49,6 @@ public class MarkManager : MonoBehaviour
     {
         markRectTransform.localPosition = new Vector3(markRectTransform.localPosition.x, -70, markRectTransform.localPosition.z);
 
-        Text cacheText = markTexts[0];
         markNum.RemoveAt(0);
 
         markNum.Add(markNum[markNum.Count - 1] + 1);

@@ -513,13 +513,6 @@ namespace UnityEngine
         public static Color black => new Color(0f, 0f, 0f);
     }
 
-    public struct Color32
-    {
-        public byte r, g, b, a;
-
-        public static implicit operator Color32(Color c) => new Color32 { r = (byte)(c.r * 255f), g = (byte)(c.g * 255f), b = (byte)(c.b * 255f), a = (byte)(c.a * 255f) };
-    }
-
     public static class Random
     {
         static System.Random random = new System.Random();

@@ -65,7 +65,7 @@ namespace TalroDor.Spiral
         {
             this.transform.parent.DOKill();
             this.transform.DOKill();
-            GameObject instance = Instantiate(explosionPrefab,this.transform.position,Quaternion.identity,this.transform);
+            Instantiate(explosionPrefab,this.transform.position,Quaternion.identity,this.transform);
             this.transform.GetComponent<MeshRenderer>().enabled = false;
            SoundManager.instance.PlaySound(SoundType.Explosion);
             isDead = false;
@@ -182,7 +182,6 @@ namespace TalroDor.Spiral
             main.startColor = _color;
             var colorOverLifetimeMoudle = trail.colorOverLifetime;
             Gradient gradient = new Gradient();
-            Color32 col_32 = new Color(_color.r/2f,_color.g/3f,_color.a/2f,1f);
             gradient.SetKeys(
             new GradientColorKey[]
             { 
